@@ -62,6 +62,7 @@ public static class Program
     public static void Main()
     {
         var player = BuildLevel();
+        var renderer = player.GetComponent<SpriteRenderer>();
         string line;
         while ((line = Console.ReadLine()) != null)
         {
@@ -87,7 +88,7 @@ public static class Program
                 Frames(1);
             }
             Console.WriteLine($"player {player.transform.position} velocity {player.GetComponent<Rigidbody2D>().velocity} " +
-                $"sprite {player.GetComponent<SpriteRenderer>().sprite.name} flipX {player.GetComponent<SpriteRenderer>().flipX} " +
+                $"sprite {renderer.sprite.name} flipX {renderer.flipX} " +
                 $"camera {camera.position} platforms {horizontalPlatform.position} {verticalPlatform.position} " +
                 $"respawn {PositionManager.Instance.respawnPosition}");
         }

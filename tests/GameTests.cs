@@ -17,7 +17,7 @@ public class GameTests
         Console.SetOut(output);
         action();
         Console.SetOut(console);
-        return output.ToString();
+        return output.ToString().Replace("\r", "");
     }
 
     void Goto(float x, float y, int frames = 1)
@@ -37,7 +37,7 @@ public class GameTests
         Assert.Equal("Finger_spritesheet_0", renderer.sprite.name);
         Program.Frames(60);
         Assert.Equal("Finger_spritesheet_4", renderer.sprite.name);
-        Assert.Equal("Player plays its sound\n", Output(() => player.SendMessage("OnJump")).Replace("\r", ""));
+        Assert.Equal("Player plays its sound\n", Output(() => player.SendMessage("OnJump")));
         Assert.Equal(50.83, Velocity.x, 0.01);
         Assert.Equal(55.92, Velocity.y, 0.01);
 
@@ -104,7 +104,7 @@ public class GameTests
     [Fact]
     public void CheckPointMovesTheRespawnPointAndSoundsOnce()
     {
-        Assert.Equal("CheckPoint plays its sound\n", Output(() => Goto(10, 4)).Replace("\r", ""));
+        Assert.Equal("CheckPoint plays its sound\n", Output(() => Goto(10, 4)));
         Assert.Equal(new Vector2(10, 4), PositionManager.Instance.respawnPosition);
         Goto(-7.4f, 4);
         PositionManager.Instance.respawnPosition = new Vector2(0, 0);
